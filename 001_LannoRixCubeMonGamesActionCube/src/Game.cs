@@ -79,9 +79,8 @@ namespace LannoRix.CubeMon.Games.ActionCube
 
 		public void Run(string gameDirectory, string gameFile, string server, params string[] args)
 		{
-			// No injection is used; the autoexec config path is handed to the installation for
-			// this game.
-			Installation installation = new Installation(gameDirectory, gameFile, Installation.InjectionType.None, "config/autoexec.cfg");
+			// The connect line is injected into the game's autoexec config.
+			Installation installation = new Installation(gameDirectory, gameFile, Installation.InjectionType.AutoexecConfig, "config/autoexec.cfg");
 			installation.OnGameExited += new GameExitEventHandler(installation_OnGameExited);
 			installation.Run(server, args);
 			// Set only after installation.Run returns, so a throwing launch leaves IsRunning

@@ -60,7 +60,7 @@ namespace LannoRix.CubeMon.Games.Cube {
 		}
 		
         public void Run(string gameDirectory, string gameFile, string server, params string[] args) {
-            Installation installation = new Installation(gameDirectory, gameFile, Installation.InjectionType.SauerbratenScreenshotDir, "packages/base/metl3.cfg");
+            Installation installation = new Installation(gameDirectory, gameFile, Installation.InjectionType.OriginalStartmapConfig, "packages/base/metl3.cfg");
 			installation.OnGameExited += new GameExitEventHandler(installation_OnGameExited);
 			// IsRunning is set only after Run returns, so it stays false if the launch throws.
 			installation.Run(server, args);
