@@ -87,7 +87,7 @@ namespace LannoRix.CubeMon.Games.ActionCube
 			// false.
 			isRunning = true;
 			if (OnGameStarted != null)
-				OnGameStarted(this, null);
+				OnGameStarted(this, new GameStartEventArgs(server, args));
 		}
 
 		/// <summary>

@@ -67,7 +67,7 @@ namespace LannoRix.CubeMon.Games.Cube {
 			isRunning = true;
 			
 			if (OnGameStarted != null)
-				OnGameStarted(this, null);
+				OnGameStarted(this, new GameStartEventArgs(server, args));
         }
 		
 		/// <summary>
