@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -9,7 +10,7 @@ using System.Threading.Tasks;
 namespace LannoRix.CubeMon.Tests
 {
     /// <summary>
-    /// Loopback fakes of a master server and a game server, each answering one request.
+    /// Loopback fakes of a master server and a game server, each answering one request, and of a game.
     /// </summary>
     static class Fakes
     {
@@ -36,11 +37,12 @@ namespace LannoRix.CubeMon.Tests
         }
 
         /// <summary>
-        /// Answers one UDP query with the reply and returns the endpoint it listens on.
+        /// Answers one UDP query with the reply and returns the endpoint it listens on, a free port
+        /// unless one is given.
         /// </summary>
-        public static IPEndPoint AnswerOnce(byte[] reply)
+        public static IPEndPoint AnswerOnce(byte[] reply, IPEndPoint at = null)
         {
-            UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            UdpClient server = new UdpClient(at ?? new IPEndPoint(IPAddress.Loopback, 0));
             Task.Run(() =>
             {
                 IPEndPoint from = null;
@@ -49,6 +51,17 @@ namespace LannoRix.CubeMon.Tests
                 server.Close();
             });
             return (IPEndPoint)server.Client.LocalEndPoint;
+        }
+
+        /// <summary>
+        /// Writes a stand-in game that saves its config's last line to seen.txt and exits with 3.
+        /// </summary>
+        public static void InstallGame(string directory, string gameFile, string config)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(directory, config)));
+            File.WriteAllText(Path.Combine(directory, config), "echo original\n");
+            File.WriteAllText(Path.Combine(directory, gameFile), "#!/bin/sh\ntail -n 1 " + config + " > seen.txt\nexit 3\n");
+            Process.Start("chmod", "755 " + Path.Combine(directory, gameFile)).WaitForExit();
         }
 
         /// <summary>

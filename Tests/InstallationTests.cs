@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Microsoft.Win32;
@@ -11,24 +10,13 @@ namespace LannoRix.CubeMon.Tests
     {
         private readonly string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-        /// <summary>
-        /// Writes a stand-in game that saves its config's last line to seen.txt and exits with 3.
-        /// </summary>
-        private void Install(string gameFile, string config)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(directory, config)));
-            File.WriteAllText(Path.Combine(directory, config), "echo original\n");
-            File.WriteAllText(Path.Combine(directory, gameFile), "#!/bin/sh\ntail -n 1 " + config + " > seen.txt\nexit 3\n");
-            Process.Start("chmod", "755 " + Path.Combine(directory, gameFile)).WaitForExit();
-        }
-
         [Theory]
         [InlineData(typeof(Games.ActionCube.v093.Game), "config/autoexec.cfg")]
         [InlineData(typeof(Games.Cube.Game), "packages/base/metl3.cfg")]
         public void GameSeesTheConnectLineAndItsConfigIsRestored(Type gameType, string config)
         {
             IGame game = (IGame)Activator.CreateInstance(gameType);
-            Install(game.DefaultGameFile, config);
+            Fakes.InstallGame(directory, game.DefaultGameFile, config);
             GameStartEventArgs started = null;
             int exitCode = 0;
             ManualResetEvent exited = new ManualResetEvent(false);
@@ -60,7 +48,7 @@ namespace LannoRix.CubeMon.Tests
         public void RegistryEntryLocatesTheInstallation()
         {
             IGame game = new Games.ActionCube.v094.Game();
-            Install(game.DefaultGameFile, "config/autoexec.cfg");
+            Fakes.InstallGame(directory, game.DefaultGameFile, "config/autoexec.cfg");
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\" + game.Name))
                 key.SetValue("path", directory);
             try

@@ -74,6 +74,7 @@ namespace LannoRix.CubeMon.Tests
 
             Games.ActionCube.ServerInfo info = Assert.IsType<Games.ActionCube.ServerInfo>(client.RequestInfo());
 
+            Assert.Equal(client.Socket, info.Socket);
             Assert.Equal("Capture The Flag", info.ModeName);
             Assert.Equal(4, info.NumClients);
             Assert.Equal(16, info.MaxClients);

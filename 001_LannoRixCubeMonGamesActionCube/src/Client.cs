@@ -35,9 +35,8 @@ namespace LannoRix.CubeMon.Games.ActionCube
 		/// </summary>
 		protected virtual ServerInfo DecodeInfo(EnetDecoder decoder)
 		{
-			// Port 0 here gets the default from the ServerInfo socket rule, if it has one; v0.94
-			// overwrites it.
-			ServerInfo info = new ServerInfo(new System.Net.IPEndPoint(socket.Address, 0));
+			// A copy of the query socket, whose port v0.94 overwrites with the game port.
+			ServerInfo info = new ServerInfo(new System.Net.IPEndPoint(socket.Address, socket.Port));
 			// Leading field is read only to advance past it.
 			decoder.GetInt32();
 			info.Ping = null;
