@@ -10,25 +10,26 @@ using System.Threading.Tasks;
 namespace LannoRix.CubeMon.Tests
 {
     /// <summary>
-    /// Loopback fakes of a master server and a game server, each answering one request, and of a game.
+    /// Loopback fakes of a master server and a game server, and of a game.
     /// </summary>
     static class Fakes
     {
         /// <summary>
-        /// Serves the body to one HTTP request and returns the list's Uri.
+        /// Serves the body to as many HTTP requests as given, one by default, and returns the list's Uri.
         /// </summary>
-        public static Uri ServeOnce(string body)
+        public static Uri ServeList(string body, int requests = 1)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             Task.Run(() =>
             {
+                for (int i = 0; i < requests; i++)
                 using (TcpClient client = listener.AcceptTcpClient())
                 using (NetworkStream stream = client.GetStream())
                 {
                     StreamReader reader = new StreamReader(stream);
                     while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                    byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\n\r\n" + body);
+                    byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: " + body.Length + "\r\n\r\n" + body);
                     stream.Write(reply, 0, reply.Length);
                 }
                 listener.Stop();

@@ -36,7 +36,7 @@ namespace LannoRix.CubeMon.Tests
             Fakes.InstallGame(directory, "actioncube.bat", "config/autoexec.cfg");
             IPEndPoint server = new IPEndPoint(IPAddress.Parse("127.0.0.77"), 28764);
             Fakes.AnswerOnce(Fakes.Encode(1, 1201, 5, 4, 12, "ac_desert", "one", 16, 28763), server);
-            Uri list = Fakes.ServeOnce("addserver 127.0.0.77\n");
+            Uri list = Fakes.ServeList("addserver 127.0.0.77\n");
 
             string output;
             Assert.Equal(0, Run("update\njoin 1\nquit\n", out output, "ActionCube", "v0.94", list.ToString(), directory));

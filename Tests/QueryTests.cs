@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace LannoRix.CubeMon.Tests
@@ -12,9 +14,11 @@ namespace LannoRix.CubeMon.Tests
         {
             IGame game = new Games.ActionCube.v093.Game();
             IMasterServer master = game.CreateMasterServer();
-            master.MasterUri = Fakes.ServeOnce("addserver 127.0.0.1\nremark\naddserver master.invalid\naddserver 127.0.0.2 28763\n");
+            master.MasterUri = Fakes.ServeList("addserver 127.0.0.1\nremark\naddserver master.invalid\naddserver 127.0.0.2 28763\n", 3);
+            IPEndPoint[] servers = null;
 
-            IPEndPoint[] servers = master.GetServerAddresses();
+            // each call gives its connection back, so repeated updates never wait for a free one
+            Assert.True(Task.Run(() => { for (int i = 0; i < 3; i++) servers = master.GetServerAddresses(); }).Wait(10000));
 
             Assert.Equal(new[] { "127.0.0.1:0", "127.0.0.2:0" }, servers.Select(server => server.ToString()));
             IClient client = game.CreateClient();
@@ -53,6 +57,9 @@ namespace LannoRix.CubeMon.Tests
             Assert.Equal("metl3", info.Map);
             Assert.Equal("fun server", info.Description);
             Assert.NotNull(info.Ping);
+            // the query's socket is closed once the reply is in
+            string server = string.Concat(client.Socket.Address.GetAddressBytes().Reverse().Select(b => b.ToString("X2"))) + ":" + client.Socket.Port.ToString("X4");
+            Assert.DoesNotContain(File.ReadLines("/proc/net/udp"), line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)[2] == server);
         }
 
         [Fact]

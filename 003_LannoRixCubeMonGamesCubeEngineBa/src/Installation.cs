@@ -62,18 +62,19 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
             // first check the current user registry, because if the user installed the game for himself, more current or contradicting informations may reside in the user's keys
             RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\" + registryKey)??
                               Registry.LocalMachine.OpenSubKey("Software\\" + registryKey);
-            if (key != null && key.ValueCount > 0) {
-                String[] values = key.GetValueNames();
-                if (values.Length > 0) {
-                    String path = key.GetValue(values[0]) as String;
-                    if (path != null) {
-                        // Both the executable and the injection cfg must exist, so a directory
-                        // without the cfg is rejected even when the game is installed there.
-                        if (File.Exists(Path.Combine(path, startupFile)) && File.Exists(Path.Combine(path, injectionCfg)))
-                            return path;
+            using (key)
+                if (key != null && key.ValueCount > 0) {
+                    String[] values = key.GetValueNames();
+                    if (values.Length > 0) {
+                        String path = key.GetValue(values[0]) as String;
+                        if (path != null) {
+                            // Both the executable and the injection cfg must exist, so a directory
+                            // without the cfg is rejected even when the game is installed there.
+                            if (File.Exists(Path.Combine(path, startupFile)) && File.Exists(Path.Combine(path, injectionCfg)))
+                                return path;
+                        }
                     }
                 }
-            }
             return null;
         }
         /// <summary>

@@ -78,6 +78,7 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
                 reader = new StreamReader(stream);
             } catch (Exception e) {
                 inner = e;
+                response.Close();
                 throw new ApplicationException("Could not handle the data retrieved from the Master Server", inner);
             }
 
@@ -109,6 +110,8 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
                     catch (ArgumentNullException) { }
                 }
             } while (!reader.EndOfStream);
+            // closing the reader closes the response stream, which gives the connection back
+            reader.Close();
 
             return addresses.ToArray();
         } // end parser

@@ -43,18 +43,20 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
             // The request and the reply share this first byte, so the check further down uses
             // buf[0] to match the reply to this query.
             byte[] buf = new byte[] { 1 }; // meaning: retrieve all information (e.g. player names and scores)
-            Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.IP);
-            s.Connect(receiver);
-            s.Send(buf);
+            // The socket is closed on return and on any exception.
+            using (Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.IP)) {
+                s.Connect(receiver);
+                s.Send(buf);
 
-            // The timeout is set only after Send because it governs only Receive, where expiry
-            // throws SocketException rather than returning null.
-            s.ReceiveTimeout = 2000; // two seconds timeout
-            byte[] data = new byte[256];
-            s.Receive(data); // errors will be thrown as exception
-            // A reply longer than 256 bytes is cut off, and the unused tail stays zero, which the
-            // decoder reads as terminators or zero values.
-            return data != null && data.Length >= 1 && data[0] == buf[0] ? data : null; // simple check if this response is indeed for us
+                // The timeout is set only after Send because it governs only Receive, where expiry
+                // throws SocketException rather than returning null.
+                s.ReceiveTimeout = 2000; // two seconds timeout
+                byte[] data = new byte[256];
+                s.Receive(data); // errors will be thrown as exception
+                // A reply longer than 256 bytes is cut off, and the unused tail stays zero, which the
+                // decoder reads as terminators or zero values.
+                return data != null && data.Length >= 1 && data[0] == buf[0] ? data : null; // simple check if this response is indeed for us
+            }
         }
     }
 }
