@@ -24,14 +24,14 @@ namespace LannoRix.CubeMon.Tests
             Task.Run(() =>
             {
                 for (int i = 0; i < requests; i++)
-                using (TcpClient client = listener.AcceptTcpClient())
-                using (NetworkStream stream = client.GetStream())
-                {
-                    StreamReader reader = new StreamReader(stream);
-                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                    byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: " + body.Length + "\r\n\r\n" + body);
-                    stream.Write(reply, 0, reply.Length);
-                }
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (NetworkStream stream = client.GetStream())
+                    {
+                        StreamReader reader = new StreamReader(stream);
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: " + body.Length + "\r\n\r\n" + body);
+                        stream.Write(reply, 0, reply.Length);
+                    }
                 listener.Stop();
             });
             return new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/list");
