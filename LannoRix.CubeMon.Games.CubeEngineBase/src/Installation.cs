@@ -44,7 +44,7 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
         public static String LocateInstallationDirectory(string registryKey, string directoryName, string startupFile, string injectionCfg) {
             // The registry result wins, and Program Files is searched only when no valid registry
             // path is found.
-            String path = FindInRegisty(registryKey, startupFile, injectionCfg);
+            String path = FindInRegistry(registryKey, startupFile, injectionCfg);
             if (path == null) path = FindInProgramfiles(directoryName, startupFile, injectionCfg);
 
             return path;
@@ -56,7 +56,7 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
         /// <param name="startupFile">the file that needs to exist once the right installation directory is found</param>
         /// <param name="injectionCfg">the cfg file that needs to exist once the right installation directory is found</param>
         /// <returns>the installation directory or <tt>null</tt> if none could be found</returns>
-        private static String FindInRegisty(String registryKey, String startupFile, string injectionCfg) {
+        private static String FindInRegistry(String registryKey, String startupFile, string injectionCfg) {
             if (registryKey == null) return null;
 
             // first check the current user registry, because if the user installed the game for himself, more current or contradicting informations may reside in the user's keys
