@@ -302,7 +302,7 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
                 StreamWriter writer = new StreamWriter(stream, Encoding.ASCII);
                 // The format string has no {1} placeholder, so the fallback map command is built
                 // but never written to the file.
-                writer.Write(Environment.NewLine + String.Format((String)
+                writer.Write(Environment.NewLine + String.Format(
                     /*connect to the server*/                        "sleep 3000 [ connect {0} ] " +
                                                                      "// {2}",
                     safeServer, fallbackMap != null ? "map "+fallbackMap : "",

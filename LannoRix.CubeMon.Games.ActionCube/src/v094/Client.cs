@@ -23,7 +23,7 @@ namespace LannoRix.CubeMon.Games.ActionCube.v094
 
 			info.Socket = baseInfo.Socket;
 			// The reported port replaces the query socket's port so joins target the game port.
-			info.Port = info.Socket.Port = (int)decoder.GetInt32();
+			info.Port = info.Socket.Port = decoder.GetInt32();
 
 			return info;
 		}
