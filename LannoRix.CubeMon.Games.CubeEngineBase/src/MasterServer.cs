@@ -59,15 +59,13 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
                 throw new InvalidOperationException("the Uri has not been set");
 
             HttpWebResponse response;
-            Exception inner;
             try {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
 
                 // Any request failure, including an HTTP error status, makes this method return
                 // null instead of throwing.
                 response = (HttpWebResponse)request.GetResponse();
-            } catch (Exception e) {
-                inner = e;
+            } catch (Exception) {
                 return null;
             }
 
@@ -77,9 +75,8 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
                 stream = response.GetResponseStream();
                 reader = new StreamReader(stream);
             } catch (Exception e) {
-                inner = e;
                 response.Close();
-                throw new ApplicationException("Could not handle the data retrieved from the Master Server", inner);
+                throw new ApplicationException("Could not handle the data retrieved from the Master Server", e);
             }
 
             List<IPEndPoint> addresses = new List<IPEndPoint>();
