@@ -88,27 +88,28 @@ namespace LannoRix.CubeMon.Games.CubeEngineBase {
                                                                                                    System.Text.RegularExpressions.RegexOptions.Compiled);
             // The loop body runs before the EndOfStream check, and a null line also ends the loop,
             // so an empty response gives an empty array, not null.
-            do {
-                line = reader.ReadLine();
-                if (line == null) break;
+            // Disposing the reader closes the response stream, which gives the connection back,
+            // also when reading fails.
+            using (reader)
+                do {
+                    line = reader.ReadLine();
+                    if (line == null) break;
 
-                // check if the line is an addserver entry
-                System.Text.RegularExpressions.Match parsed = parser.Match(line);
-                if (parsed.Success) { // then fetch the server string
-                    // create endpoint from server string
-                    IPEndPoint server;
-                    try {
-                        // Any port on the line is ignored and defaultPort is always used, while a
-                        // token that is not a plain IP address, such as a host name, is skipped.
-                        server = new IPEndPoint(IPAddress.Parse(parsed.Groups["server"].Value), defaultPort);
-                        addresses.Add(server);
+                    // check if the line is an addserver entry
+                    System.Text.RegularExpressions.Match parsed = parser.Match(line);
+                    if (parsed.Success) { // then fetch the server string
+                        // create endpoint from server string
+                        IPEndPoint server;
+                        try {
+                            // Any port on the line is ignored and defaultPort is always used, while a
+                            // token that is not a plain IP address, such as a host name, is skipped.
+                            server = new IPEndPoint(IPAddress.Parse(parsed.Groups["server"].Value), defaultPort);
+                            addresses.Add(server);
+                        }
+                        catch (FormatException) { /* server string is not an IP address */ }
+                        catch (ArgumentNullException) { }
                     }
-                    catch (FormatException) { /* server string is not an IP address */ }
-                    catch (ArgumentNullException) { }
-                }
-            } while (!reader.EndOfStream);
-            // closing the reader closes the response stream, which gives the connection back
-            reader.Close();
+                } while (!reader.EndOfStream);
 
             return addresses.ToArray();
         } // end parser
